@@ -175,6 +175,14 @@ namespace bralevel
         }
 
         [Fact]
+        public void LastRowEndingWithAnEmptyFieldIsRead()
+        {
+            string item = Write("dl-item-1.csv", ITEM_HEADER + "\r\nu,A-1,1,商品一,1000,\r\nd,A-2,2,商品二,1000,");
+            Assert.Contains("3行目（商品管理番号：A-2）：コントロールカラム列がd（削除）になっていいます。", Check(item).Single().text);
+            Assert.True(File.Exists(item));
+        }
+
+        [Fact]
         public void RenameForUploadUnlessTheNameIsTaken()
         {
             string path = Csv("dl-item-1.csv", ITEM_HEADER, "u,A-1,1,商品一,1000,");

@@ -335,7 +335,7 @@ namespace bralevel
                         }
                         else
                         {
-                            if (sb.ToString().Length > 0)//最終行の最後の方が","とかで終了していたらそれもデータに入れる必要がある。
+                            if (sb.ToString().Length > 0 || 見出し行.Count > 0)//最終行の最後の方が","とかで終了していたらそれもデータに入れる必要がある。
                             {
                                 // 除外するものを含んでいたら見出し行に加えない。
                                 if (strList除外 == null

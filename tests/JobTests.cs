@@ -265,6 +265,11 @@ namespace bralevel
             Assert.Equal("日本\r\n語", CSVUtil.getDictionaryListFromCsvFile(path)[1]["値"]);
             Assert.Equal("x", CSVUtil.getDictionaryDictionaryFromCsvFile(path, "名")["1"]["備考"]);
             Assert.Equal(new[] { "a,\"b\"", "日本\r\n語", "a,\"b\"" }, CSVUtil.getStringListFromCsvFile(path, "値"));
+            Assert.Equal("x", CSVUtil.getDictionaryListFromCsvFile(Csv("one.csv", "名,値", "1,x"), new List<string> { "1" }, "名").Single()["値"]);
+            Assert.Equal("", CSVUtil.getDictionaryListFromCsvFileForツボール(path, new List<string> { "2" }, "名").Single()["備考"]);
+            string utf8 = Path.Combine(dir, "utf8.csv");
+            File.WriteAllText(utf8, "名,値\r\n日本,1\r\n語,2\r\n", new UTF8Encoding(false));
+            Assert.Equal(new Dictionary<string, string> { { "名", "日本" } }, CSVUtil.getDictionaryListFromCsvFile(utf8, Encoding.UTF8, new List<string> { "値" }, 0, 1).Single());
 
             string cwd = Environment.CurrentDirectory;
             Environment.CurrentDirectory = dir;

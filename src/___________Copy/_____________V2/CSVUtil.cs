@@ -176,7 +176,7 @@ namespace bralevel
                                                     , Encoding enc, List<string> strList除外, int startLine, int endLine)
         {
 
-            List<List<string>> strListList = getListListFromCsvFile1(filePath);
+            List<List<string>> strListList = getListListFromCsvFile1(filePath, strList除外, startLine, endLine, enc);
             
             return convertListListToDictionayList(strListList);
 
@@ -287,7 +287,7 @@ namespace bralevel
         }
 
 
-        public static List<List<string>> getListListFromCsvFile1(string filePath, List<string> strList除外, int startLine, int endLine)
+        public static List<List<string>> getListListFromCsvFile1(string filePath, List<string> strList除外, int startLine, int endLine, Encoding enc = null)
         {
             // csvファイルが存在していなかったら処理しない
             if (File.Exists(filePath) == false)
@@ -302,7 +302,7 @@ namespace bralevel
                 {
                     try
                     {
-                        sr = new StreamReader(filePath, Encoding.GetEncoding("shift_jis"));
+                        sr = new StreamReader(filePath, enc ?? Encoding.GetEncoding("shift_jis"));
                     }
                     catch ( Exception ex )
                     {
@@ -514,7 +514,7 @@ namespace bralevel
                 }
                 catch (Exception ex)
                 {
-                    ex.GetHashCode();
+                    throw;
                 }
                 finally
                 {
@@ -544,7 +544,7 @@ namespace bralevel
         {
             Dictionary<string, Dictionary<string, string>> dic = getDictionaryDictionaryFromCsvFile(filePath, nallowKeyWord);
             List<Dictionary<string, string>> result = new List<Dictionary<string, string>>();
-            if (dic == null || dic.Count < 2)
+            if (dic == null || dic.Count < 1)
             {
                 return null;
             }
@@ -588,7 +588,7 @@ namespace bralevel
 
 
             List<Dictionary<string, string>> result = new List<Dictionary<string, string>>();
-            if (dics == null || dics.Count < 2)
+            if (dics == null || dics.Count < 1)
             {
                 return null;
             }

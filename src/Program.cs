@@ -48,7 +48,7 @@ namespace bralevel
         public static void checkCsvFile(string filePath)
         {
             bool isMatchFlg = false;
-            int selectedRadio = 0;
+            int fileTypeIndex = 0;
 
             for (int i = FILE_NAME_REGEX_LIST.Count - 1; i >= 0; i--)
             {
@@ -58,7 +58,7 @@ namespace bralevel
                 if (r.IsMatch(Path.GetFileName(filePath)))
                 {
                     isMatchFlg = true;
-                    selectedRadio = i;
+                    fileTypeIndex = i;
                     break;
                 }
             }
@@ -81,11 +81,11 @@ namespace bralevel
                 }
 
                 List<string> strColumnNames;
-                if (selectedRadio == 0)
+                if (fileTypeIndex == 0)
                 {
                     strColumnNames = STRING_LIST_ITEM_COLUMN_NAME;
                 }
-                else if (selectedRadio == 1)
+                else if (fileTypeIndex == 1)
                 {
                     strColumnNames = STRING_LIST_SELECT_COLUMN_NAME;
                 }
@@ -109,10 +109,10 @@ namespace bralevel
                 }
 
                 List<Dictionary<string, string>> lstRecord = CSVUtil.getDictionaryListFromCsvFile(filePath);
-                if (selectedRadio == 0 || selectedRadio == 1)
+                if (fileTypeIndex == 0 || fileTypeIndex == 1)
                 {
                     Dictionary<string, int> dicCheckColumn;
-                    if (selectedRadio == 0)
+                    if (fileTypeIndex == 0)
                     {
                         dicCheckColumn = ITEM_CHECK_COLUMN_NAME;
                     }
@@ -150,7 +150,7 @@ namespace bralevel
                 {
                     Dictionary<string, string> dicColValues = lstRecord[i];
                     string colName;
-                    if (selectedRadio == 0 || selectedRadio == 2)
+                    if (fileTypeIndex == 0 || fileTypeIndex == 2)
                     {
                         colName = "コントロールカラム";
                     }
@@ -166,7 +166,7 @@ namespace bralevel
 
                 if (lstErrorMsg.Count > 0)
                 {
-                    if (selectedRadio == 0)
+                    if (fileTypeIndex == 0)
                     {
                         lstErrorMsg.Add("");
                         lstErrorMsg.Add("コントロールカラムにdが含まれています。商品を削除してはいけません。");
@@ -195,7 +195,7 @@ namespace bralevel
                 DateTime dt = DateTime.Now;
                 if (lstRecord.Count >= MAX_LINE_NUMBER)
                 {
-                    if (selectedRadio == 0)
+                    if (fileTypeIndex == 0)
                     {
                         int lineCount = 0;
                         int fileNo = 1;
@@ -254,7 +254,7 @@ namespace bralevel
                             sw.Close();
                         }
                     }
-                    else if (selectedRadio == 1)
+                    else if (fileTypeIndex == 1)
                     {
                         int lineCount = 0;
                         int fileNo = 1;
@@ -438,11 +438,11 @@ namespace bralevel
                 else
                 {
                     string fileName;
-                    if (selectedRadio == 0)
+                    if (fileTypeIndex == 0)
                     {
                         fileName = Path.Combine(Path.GetDirectoryName(filePath), "item.csv");
                     }
-                    else if (selectedRadio == 1)
+                    else if (fileTypeIndex == 1)
                     {
                         fileName = Path.Combine(Path.GetDirectoryName(filePath), "select.csv");
                     }
@@ -474,10 +474,10 @@ namespace bralevel
         /// <param name="lstErrorMsgs">エラーメッセージリスト</param>
         private static void showError(List<string> lstErrorMsgs)
         {
-            string errrorMsg = listToString(lstErrorMsgs);
+            string errorMsg = listToString(lstErrorMsgs);
             if (lstErrorMsgs.Count < 11)
             {
-                System.Windows.Forms.MessageBox.Show(errrorMsg);
+                System.Windows.Forms.MessageBox.Show(errorMsg);
             }
             else
             {
@@ -489,7 +489,7 @@ namespace bralevel
                 }
                 string errorFileName = "ドロップチェッカー楽天版_エラーログ_" + DateTime.Now.ToString("yyyy年M月d日H時m分s秒") + ".txt";
                 string errorFilePath = Path.Combine(errorFolder, errorFileName);
-                File.WriteAllText(errorFilePath, errrorMsg, Encoding.GetEncoding("shift-jis"));
+                File.WriteAllText(errorFilePath, errorMsg, Encoding.GetEncoding("shift-jis"));
                 System.Windows.Forms.MessageBox.Show("エラーが11件以上になりましたのでエラーログを出力しました。詳しくはエラーログをご確認ください。");
             }
 

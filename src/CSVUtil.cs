@@ -551,11 +551,10 @@ namespace bralevel
 
             for (int i = 0; i < dic.Count; i++)
             {
-                string name1 = dic.ElementAt(i).Key;
-                if (itemCodeList.Contains(name1))
+                string itemCode = dic.ElementAt(i).Key;
+                if (itemCodeList.Contains(itemCode))
                 {
-                    Dictionary<string, string> v1 = dic.ElementAt(i).Value;
-                    result.Add(v1);
+                    result.Add(dic.ElementAt(i).Value);
                 }
             }
             return result;
@@ -595,11 +594,10 @@ namespace bralevel
 
             for (int i = 0; i < dics.Count; i++)
             {
-                string name1 = dics.ElementAt(i).Key;
-                if (itemCodeList.Contains(name1))
+                string itemCode = dics.ElementAt(i).Key;
+                if (itemCodeList.Contains(itemCode))
                 {
-                    Dictionary<string, string> v1 = dics.ElementAt(i).Value;
-                    result.Add(v1);
+                    result.Add(dics.ElementAt(i).Value);
                 }
             }
             return result;

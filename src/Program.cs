@@ -99,7 +99,7 @@ namespace bralevel
                     string column = lstStr[i];
                     if (strColumnNames.IndexOf(column) == -1)
                     {
-                        lstErrorMsg.Add(((i + 1) + "列目の列名が正しくないです。" + column));
+                        lstErrorMsg.Add((i + 1) + "列目の列名が正しくないです。" + column);
                     }
                 }
                 if (lstErrorMsg.Count > 0)
@@ -452,8 +452,7 @@ namespace bralevel
                     }
                     if (File.Exists(fileName))
                     {
-                        string fileName2 = Path.GetFileName(fileName);
-                        System.Windows.Forms.MessageBox.Show(fileName2 + "が既に存在します。削除か移動してから再度実行してください。");
+                        System.Windows.Forms.MessageBox.Show(Path.GetFileName(fileName) + "が既に存在します。削除か移動してから再度実行してください。");
                     }
                     else
                     {

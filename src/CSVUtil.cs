@@ -512,10 +512,6 @@ namespace bralevel
 
                     return stringListList;
                 }
-                catch (Exception ex)
-                {
-                    throw;
-                }
                 finally
                 {
                     // 閉じる
